@@ -56,12 +56,12 @@ public static class Scenes
     static void Build<T>() where T : MonoBehaviour, new()
     {
         widgets = new Dictionary<string, Component>();
-        GameObject controller = new GameObject("Controller");
+        GameObject controller = new GameObject();
         configurations = controller.AddComponent<Configurations>();
         playerLog = controller.AddComponent<PlayerLog>();
 
         // The plot's bottom left at (272, 272), 700 x 350 px in the 1000 x 650 window
-        GameObject graph = new GameObject("Graph");
+        GameObject graph = new GameObject();
         RectTransform rect = graph.AddComponent<RectTransform>();
         rect.offsetMin = new Vector2(272, 272);
         rect.offsetMax = new Vector2(-28, -28);

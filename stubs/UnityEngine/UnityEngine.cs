@@ -13,7 +13,7 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        public GameObject gameObject;
+        internal GameObject gameObject;
 
         public T GetComponent<T>()
         {
@@ -39,13 +39,11 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
-        public string name;
         internal readonly List<Component> components = new List<Component>();
 
         // A new object belongs to the loaded scene, as in Unity
-        public GameObject(string name)
+        public GameObject()
         {
-            this.name = name;
             Engine.objects.Add(this);
         }
 
@@ -108,14 +106,12 @@ namespace UnityEngine
         public float r;
         public float g;
         public float b;
-        public float a;
 
         public Color(float r, float g, float b)
         {
             this.r = r;
             this.g = g;
             this.b = b;
-            a = 1;
         }
 
         public static Color green { get { return new Color(0, 1, 0); } }
