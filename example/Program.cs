@@ -31,15 +31,7 @@ static bool Execute(string[] words)
         case "click" when words.Length == 2:
             return Click(words[1]);
         case "graph" when words.Length == 3 && float.TryParse(words[1], out float x) && float.TryParse(words[2], out float y):
-            Input.mousePosition = new Vector3(x, y);
-            if (SceneManager.GetActiveScene().name == Scenes.advanced)
-            {
-                Scenes.configurations.OnMouseClickGraph();
-            }
-            else
-            {
-                Scenes.configurations.OnMouseClickGraphBasic();
-            }
+            Scenes.ClickGraph(x, y);
             return true;
         case "key" when words.Length == 2:
             Engine.PressKey(words[1]);

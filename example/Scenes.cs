@@ -27,6 +27,20 @@ public static class Scenes
         Engine.RunFrame();
     }
 
+    // A click on the graph at that screen position (y up), as each scene's graph routes it
+    public static void ClickGraph(float x, float y)
+    {
+        Input.mousePosition = new Vector3(x, y);
+        if (SceneManager.GetActiveScene().name == advanced)
+        {
+            configurations.OnMouseClickGraph();
+        }
+        else
+        {
+            configurations.OnMouseClickGraphBasic();
+        }
+    }
+
     // The same regimen as the Advanced scene's typed defaults, in slider steps
     static void BuildBasic()
     {

@@ -74,15 +74,7 @@ public class PKGraphTests
 
     static string Reading(float x, float y)
     {
-        Input.mousePosition = new Vector3(x, y);
-        if (SceneManager.GetActiveScene().name == Scenes.advanced)
-        {
-            Scenes.configurations.OnMouseClickGraph();
-        }
-        else
-        {
-            Scenes.configurations.OnMouseClickGraphBasic();
-        }
+        Scenes.ClickGraph(x, y);
         Engine.RunFrame();
         return GUI.drawn.Single(d => d.text != null).text.Split('\n').Last();
     }
