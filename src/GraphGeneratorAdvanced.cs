@@ -955,7 +955,8 @@ public class GraphGeneratorAdvanced : MonoBehaviour
         float.TryParse(absorptionConstantField.text, out absorptionValue);
 
         // This way the toggle is always correct.
-        if (mgLBool != mgLScaler.isOn)
+        // It gives way when ug was just turned on, as a toggle group turns mg off with it.
+        if (mgLBool != mgLScaler.isOn && (ugLBool || !ugLScaler.isOn))
         {
             // Only the labels and the AUC units change between mg and ug. The numbers are not
             // converted.
@@ -970,9 +971,7 @@ public class GraphGeneratorAdvanced : MonoBehaviour
             ugLScaler.isOn = false;
         }
 
-        // The mg check runs first. Turning ug on makes the mg toggle disagree with its flag too,
-        // so the ug state must hold after this block. Switching from ug back to mg goes through
-        // the first block.
+        // Switching from ug back to mg goes through the first block.
         if (ugLBool != ugLScaler.isOn)
         {
             doseText.text = "Dose (ug)";

@@ -356,5 +356,12 @@ public class PKGraphTests
         Assert.Equal("mg/L", Shown("therapText"));
         Assert.Equal("h = 0 mg h/L", Shown("aucText"));
         Assert.Equal("0.2 mg/L at 12 h", Reading(372, 342));
+
+        // In a toggle group, turning ug on turns mg off
+        TurnOn("ugLScaler");
+        Widget<Toggle>("mgLScaler").isOn = false;
+        Engine.RunFrame();
+        Assert.True(Widget<Toggle>("ugLScaler").isOn);
+        Assert.Equal("Dose (ug)", Shown("doseText"));
     }
 }
