@@ -937,11 +937,12 @@ public class GraphGeneratorAdvanced : MonoBehaviour
     // Converts the string from input fields to values.
     private void ConvertFieldToValues()
     {
-        // Each failed parse leaves its value at 0. With a volume of 0, the concentration updates
-        // divide by zero.
+        // Each failed parse leaves its value at 0. A volume that is blank or not above 0, as while
+        // it is typed, keeps the last volume, as the concentration updates divide by it.
         float.TryParse(intervalField.text, out intervalValue);
         float.TryParse(doseField.text, out doseValue);
-        float.TryParse(volDistField.text, out volDistValue);
+        if (float.TryParse(volDistField.text, out float volDist) && volDist > 0)
+            volDistValue = volDist;
         float.TryParse(renalField.text, out renalClearanceValue);
         float.TryParse(hepaticField.text, out hepaticClearanceValue);
 

@@ -317,6 +317,14 @@ public class PKGraphTests
         Assert.Equal(175, curve[dose], 0.01);
         Assert.Equal(0, Added(curve, dose + 50), 0.01);
         Assert.Equal(175, Added(curve, dose + 51), 0.01);
+
+        // While the volume is typed anew, the last one holds
+        Type("volDistField", "");
+        Engine.RunFrame();
+        Type("volDistField", "50");
+        Frames(2);
+        curve = Curve();
+        Assert.All(Enumerable.Range(curve.Count - 3, 3), step => Assert.Equal(0, Added(curve, step), 0.01));
     }
 
     [Fact]
