@@ -49,6 +49,7 @@ public class GraphGenerator : MonoBehaviour
 
     public Toggle manualDosing;
     public Text manualDosingText;
+    bool gKeyDown; // a g press in Update, dosed at the next physics step
 
     public Toggle oral;
     public Text oralText;
@@ -148,6 +149,9 @@ public class GraphGenerator : MonoBehaviour
     {
         //Slider control values
         ConvertSliderToValues();
+        // A g press waits for the next physics step; presses while paused are not kept
+        if (Input.GetKeyDown("g") && Time.timeScale > 0)
+            gKeyDown = true;
 
         if (frequency.value == 1)
         {
@@ -301,16 +305,17 @@ public class GraphGenerator : MonoBehaviour
         {
             if (oral.isOn)
             {
-                // Manual dosing gives a dose only on the step the key press is seen, with no
+                // Manual dosing gives a dose only on the step after a key press, with no
                 // schedule or loading dose.
-                if (Input.GetKeyDown("g"))
+                if (gKeyDown)
                     drugleftinGI = fractionAbsorbedValue * doseValue;
 
                 concentration += oralAbsorption / volDistValue;
             }
-            else if (!oral.isOn && Input.GetKeyDown("g"))
+            else if (!oral.isOn && gKeyDown)
                 concentration += doseValue / volDistValue;
         }
+        gKeyDown = false;
 
         // 350 pixels per unit of concentration; ReferenceLines uses the same factor so the limit
         // lines match the curve.

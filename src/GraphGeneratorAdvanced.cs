@@ -218,6 +218,9 @@ public class GraphGeneratorAdvanced : MonoBehaviour
     // For ug/L toggle
     private bool ugLBool = false;
 
+    // Set by a g press in Update, for a manual dose at the next physics step
+    private bool gKeyDown;
+
     // The markers for the last five significant figures 
     public Text yMarker1;
 
@@ -422,10 +425,8 @@ public class GraphGeneratorAdvanced : MonoBehaviour
             {
                 if (oral.isOn)
                 {
-                    // GetKeyDown is only reliable in Update. When it is read in FixedUpdate, a key
-                    // press can be missed or seen on more than one step, depending on frame
-                    // timing.
-                    if (Input.GetKeyDown("g"))
+                    // The key press is caught in Update and dosed here once.
+                    if (gKeyDown)
                         drugleftinGI = fractionAbsorbedValue * doseValue;
 
                 // Runs every step so that a manual oral dose keeps absorbing after the key press.
@@ -433,9 +434,10 @@ public class GraphGeneratorAdvanced : MonoBehaviour
                 }
 
                 // When the oral toggle is off.
-                else if (!oral.isOn && Input.GetKeyDown("g"))
+                else if (!oral.isOn && gKeyDown)
                         concentration += doseValue / volDistValue;
             }
+        gKeyDown = false;
 
         // Converts the concentration to a height in pixels.
         lineHeight = concentration * 350; 
@@ -1022,6 +1024,9 @@ public class GraphGeneratorAdvanced : MonoBehaviour
     public void Update()
     {
         ConvertFieldToValues();
+        // A g press waits for the next physics step; presses while paused are not kept.
+        if (Input.GetKeyDown("g") && Time.timeScale > 0)
+            gKeyDown = true;
 
         // For placing text on scaling graph.
         hepaticExtractionText.text = "Hepatic Extraction Ratio - " + hepaticExtractionValue;

@@ -210,20 +210,24 @@ public class PKGraphTests
         Assert.All(Enumerable.Range(2, 248), step => Assert.Equal(infused, Added(curve, step), 0.01));
     }
 
-    [Fact]
-    public void ManualDoseOnlyWhenGGoesDown()
+    // The press's frame may run one physics step, none, or two
+    [Theory]
+    [InlineData(1)]
+    [InlineData(0)]
+    [InlineData(2)]
+    public void ManualDoseOnlyWhenGGoesDown(int fixedSteps)
     {
         TurnOn("manualDosing");
         Scenes.configurations.OnPauseButtonClick();
         Frames(20);
         Assert.All(Curve(), height => Assert.Equal(0, height));
         Engine.PressKey("g");
-        Frames(5);
+        Engine.RunFrame(fixedSteps);
+        Frames(4);
         List<float> curve = Curve();
         int dose = curve.FindIndex(height => height > 0);
-        Assert.Equal(curve.Count - 5, dose);
         Assert.Equal(140, curve[dose], 0.01);
-        Assert.All(Enumerable.Range(dose + 1, 4), step => Assert.Equal(0, Added(curve, step), 0.01));
+        Assert.All(Enumerable.Range(dose + 1, curve.Count - dose - 1), step => Assert.Equal(0, Added(curve, step), 0.01));
     }
 
     [Fact]

@@ -225,7 +225,8 @@ namespace UnityEngine
             keysPressed.Add(name);
         }
 
-        public static void RunFrame()
+        // A frame runs as many physics steps as fit its time: one, or none or more on an uneven frame
+        public static void RunFrame(int fixedSteps = 1)
         {
             keysDown = keysPressed;
             keysPressed = new HashSet<string>();
@@ -235,8 +236,8 @@ namespace UnityEngine
                 behaviour.started = true;
                 Call(behaviour, "Start");
             }
-            // One physics step a frame, none while time stands still
-            if (Time.timeScale > 0)
+            // No physics step while time stands still
+            for (int step = 0; step < fixedSteps && Time.timeScale > 0; step++)
             {
                 behaviours.ForEach(b => Call(b, "FixedUpdate"));
             }
