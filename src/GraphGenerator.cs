@@ -37,13 +37,13 @@ public class GraphGenerator : MonoBehaviour
     float toxicValue;
 
     int overallScore;
-    public Toggle ivInfusion; int ivInfusionValue;
+    public Toggle ivInfusion; float ivInfusionValue;
     public InputField ivInfusionField;
     public Text ivInfusionText;
 
     public Toggle loadingDose;
     int loadingDoseCounter;
-    int loadingDoseValue;
+    float loadingDoseValue;
     public InputField loadingDoseField;
     public Text loadingDoseText;
 
@@ -242,8 +242,8 @@ public class GraphGenerator : MonoBehaviour
 
         // A field that does not parse leaves the value at 0, so no loading dose or infusion is
         // added.
-        int.TryParse(loadingDoseField.text, out loadingDoseValue);
-        int.TryParse(ivInfusionField.text, out ivInfusionValue);
+        float.TryParse(loadingDoseField.text, out loadingDoseValue);
+        float.TryParse(ivInfusionField.text, out ivInfusionValue);
 
         // Per-hour elimination constant k = CL/Vd scaled by 0.12 to give the fraction removed in
         // one FixedUpdate step, since each step is one plotted pixel and 8.333333 pixels make an
@@ -355,10 +355,11 @@ public class GraphGenerator : MonoBehaviour
         xPixels1 = (int)(timeValue1 * 8.333333f);
         xPixels2 = (int)(timeValue2 * 8.333333f);
         // Both chosen times are included, so the array holds |x2 - x1| + 1 samples. If the later
-        // time is beyond the stored history the array stays all zeros and the result is 0.
+        // time is beyond the stored history, or the earlier one below 0, the array stays all zeros
+        // and the result is 0.
         aucArray = new float[Mathf.Abs(xPixels2 - xPixels1) + 1];
 
-        if (Mathf.Max(xPixels1, xPixels2) < _heightsQueue.Count)
+        if (Mathf.Max(xPixels1, xPixels2) < _heightsQueue.Count && Mathf.Min(xPixels1, xPixels2) >= 0)
         {
             for (int i = 0; i < (Mathf.Abs(xPixels2 - xPixels1) + 1); i++)
             {

@@ -105,7 +105,7 @@ public class GraphGeneratorAdvanced : MonoBehaviour
     public Toggle ivInfusion;
 
     // For toggle void function
-    private int ivInfusionValue;
+    private float ivInfusionValue;
 
     // The IV infusion constant rate
     public InputField ivInfusionField;
@@ -120,7 +120,7 @@ public class GraphGeneratorAdvanced : MonoBehaviour
     private int loadingDoseCounter;
 
     // For toggle void function
-    private int loadingDoseValue;
+    private float loadingDoseValue;
 
     // The value of the initial dose. Commonly called the loading dose.
     public InputField loadingDoseField;
@@ -334,10 +334,10 @@ public class GraphGeneratorAdvanced : MonoBehaviour
         drugleftinGI -= absorptionValue * 0.12f * drugleftinGI;
 
         // Converts the toggle fields to values.
-        int.TryParse(loadingDoseField.text, out loadingDoseValue);
+        float.TryParse(loadingDoseField.text, out loadingDoseValue);
         // A blank or non-numeric field leaves the value at 0, so no infusion or loading dose is
-        // added. The text is parsed as an int, so "2.5" also fails and gives 0.
-        int.TryParse(ivInfusionField.text, out ivInfusionValue);
+        // added.
+        float.TryParse(ivInfusionField.text, out ivInfusionValue);
 
         // This is the calculated elimination constant.
         decayConstant = totalClearanceValue / volDistValue * 0.12f;
@@ -486,10 +486,10 @@ public class GraphGeneratorAdvanced : MonoBehaviour
         
         // The plasma compartment loses drug to elimination and to tissue, and gains the return
         // flow from tissue.
+        float plasma = concentration;
         concentration = concentration - (decayConstant + k12Value) * concentration + k21Value * tissueConcentration;
-        // Tissue uptake is computed from the plasma value just updated on the line above, so
-        // swapping these two lines changes the result.
-        tissueConcentration = tissueConcentration + k12Value * concentration - k21Value * tissueConcentration;
+        // Tissue takes up what the plasma lost to it, from the plasma value before this step.
+        tissueConcentration = tissueConcentration + k12Value * plasma - k21Value * tissueConcentration;
     }
 
     // To graph the area under the concentration curve
@@ -508,9 +508,9 @@ public class GraphGeneratorAdvanced : MonoBehaviour
         // Bounds can be entered in either order, and the span is inclusive of both ends.
         aucArray = new float[Mathf.Abs(xPixels2 - xPixels1) + 1];
 
-        // If either bound lies beyond the points drawn so far, the array stays all zeros and the
-        // AUC shows 0.
-        if(Mathf.Max(xPixels1, xPixels2) < _heightsQueue.Count)
+        // If either bound lies beyond the points drawn so far or before zero, the array stays all
+        // zeros and the AUC shows 0.
+        if(Mathf.Max(xPixels1, xPixels2) < _heightsQueue.Count && Mathf.Min(xPixels1, xPixels2) >= 0)
             {
                 for (int j = 0; j < Mathf.Abs(xPixels2 - xPixels1) + 1; j++)
                     aucArray[j] = _heightsQueue.ElementAt(Mathf.Min(xPixels1, xPixels2) + j);

@@ -342,9 +342,9 @@ public class PKGraphTests
         Frames(30);
         List<float> curve = Curve();
         int dose = curve.FindIndex(height => height > 0);
-        // Plasma loses k and k12 (0.06 a step); then tissue, filled from it, returns k21 (0.012)
+        // Plasma loses k and k12 (0.06 a step); then tissue, holding what it lost, returns k21 (0.012)
         Assert.Equal(curve[dose] * (kept - 0.06f), curve[dose + 1], 0.01);
-        Assert.Equal(curve[dose + 1] * (kept - 0.06f + 0.012f * 0.06f), curve[dose + 2], 0.01);
+        Assert.Equal(curve[dose + 1] * (kept - 0.06f) + curve[dose] * 0.06f * 0.012f, curve[dose + 2], 0.01);
     }
 
     [Fact]
