@@ -397,10 +397,8 @@ public class GraphGenerator : MonoBehaviour
         DrawGridlines();
         float index = 0;
 
-        foreach (var heightValue in _heightsQueue)
+        foreach (var height in _heightsQueue)
         {
-            var height = (float)heightValue;
-
             var x = index + _bottomLeft.x;
             // IMGUI measures y from the top of the screen, so the bar is placed by subtracting its
             // height from the bottom edge. Heights are capped at graphHeight so bars do not cross

@@ -556,15 +556,13 @@ public class GraphGeneratorAdvanced : MonoBehaviour
         {
             // Each queued height becomes one 1-pixel-wide column, so the x position equals the
             // queue index.
-            float newHeight = (float)height;
-
             float finalXPos = xPos + _bottomLeft.x;
 
             // Screen Height - bottom of graph - height of line segment
             // C#, at the lowest level (surface area), is measured from the top left.
             // We need to make it relative to the bottom of the container holding the graph.
             // We do this by flipping/reversing it with graph screen height - bottom
-            float finalYPos = Screen.height - _bottomLeft.y - Mathf.Min(graphHeight, newHeight * scaleFactor);
+            float finalYPos = Screen.height - _bottomLeft.y - Mathf.Min(graphHeight, height * scaleFactor);
 
             // For setting a visible color on the graph.
             GUI.color = GraphColor;
@@ -572,7 +570,7 @@ public class GraphGeneratorAdvanced : MonoBehaviour
             // The column is capped at graphHeight, so values out of range are drawn flat at the
             // top.
             GUI.DrawTexture(new Rect(new Vector2(finalXPos, finalYPos), // Sets x-point and y-point of where we want to draw our line segment.
-            new Vector2(1, Mathf.Min(graphHeight, newHeight * scaleFactor))),  // The values for the width and height to draw.
+            new Vector2(1, Mathf.Min(graphHeight, height * scaleFactor))),  // The values for the width and height to draw.
             _texture); // We are using Unity's texture to visualize the color.
             xPos++;
         }
