@@ -548,8 +548,7 @@ public class GraphGenerator : MonoBehaviour
 
     void MutuallyExlusiveToggles()
     {
-        bool t = true;
-        if (oral.isOn == t && ivInfusion.isOn == t)
+        if (oral.isOn && ivInfusion.isOn)
         {
             oral.isOn = false;
             ivInfusion.isOn = false;
@@ -558,20 +557,20 @@ public class GraphGenerator : MonoBehaviour
 
         // The three-way case is checked before the pairs so that all three toggles are cleared
         // together.
-        if (manualDosing.isOn == t && loadingDose.isOn == t && ivInfusion.isOn == t)
+        if (manualDosing.isOn && loadingDose.isOn && ivInfusion.isOn)
         {
             manualDosing.isOn = false;
             loadingDose.isOn = false;
             ivInfusion.isOn = false;
             outofRange.text = "Mutually Exclusive";
         }
-        else if (manualDosing.isOn == t && ivInfusion.isOn == t)
+        else if (manualDosing.isOn && ivInfusion.isOn)
         {
             manualDosing.isOn = false;
             ivInfusion.isOn = false;
             outofRange.text = "Mutually Exclusive";
         }
-        else if (manualDosing.isOn == t && loadingDose.isOn == t)
+        else if (manualDosing.isOn && loadingDose.isOn)
         {
             manualDosing.isOn = false;
             loadingDose.isOn = false;

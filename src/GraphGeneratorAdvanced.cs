@@ -900,9 +900,7 @@ public class GraphGeneratorAdvanced : MonoBehaviour
     {
         // The checks run in this order. A later check can see toggles that an earlier one has
         // already cleared.
-        var isTrue = true;
-
-        if (oral.isOn == isTrue && ivInfusion.isOn == isTrue)
+        if (oral.isOn && ivInfusion.isOn)
         {
             oral.isOn = false;
             ivInfusion.isOn = false;
@@ -911,7 +909,7 @@ public class GraphGeneratorAdvanced : MonoBehaviour
 
         // The three-way case is tested first. Otherwise, one of the pairwise branches would catch
         // it and leave one toggle on.
-        if (manualDosing.isOn == isTrue && loadingDose.isOn == isTrue && ivInfusion.isOn == isTrue)
+        if (manualDosing.isOn && loadingDose.isOn && ivInfusion.isOn)
         {
             manualDosing.isOn = false;
             loadingDose.isOn = false;
@@ -919,14 +917,14 @@ public class GraphGeneratorAdvanced : MonoBehaviour
             outofRange.text = "Mutually Exclusive";
         }
 
-        else if (manualDosing.isOn == isTrue && ivInfusion.isOn == isTrue)
+        else if (manualDosing.isOn && ivInfusion.isOn)
         {
             manualDosing.isOn = false;
             ivInfusion.isOn = false;
             outofRange.text = "Mutually Exclusive";
         }
 
-        else if (manualDosing.isOn == isTrue && loadingDose.isOn == isTrue)
+        else if (manualDosing.isOn && loadingDose.isOn)
         {
             manualDosing.isOn = false;
             loadingDose.isOn = false;
